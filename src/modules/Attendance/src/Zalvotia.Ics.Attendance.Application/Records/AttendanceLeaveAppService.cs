@@ -70,7 +70,7 @@ public class AttendanceLeaveAppService : CrudAppService<AttendanceLeave, Attenda
                         EmployeeName = employee.Name,
                         DepartmentId = employee.DepartmentId,
                         DepartmentName = department.Name,
-                        BillType = FlowRecordBillType.AttendceLeave,
+                        BillType = FlowRecordBillType.AttendanceLeave,
                         BillId = entity.Id,
                         BillName = L["AttendanceLeave"],
                         State = FlowRecordCheckState.Wait,

@@ -1,0 +1,3 @@
+namespace Zalvotia.Ics.Attendance;
+
+public class AttendanceApplicationContractsModule : AbpModule;

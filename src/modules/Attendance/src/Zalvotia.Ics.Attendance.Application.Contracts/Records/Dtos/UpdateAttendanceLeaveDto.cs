@@ -1,0 +1,3 @@
+namespace Zalvotia.Ics.Attendance.Records.Dtos;
+
+public class UpdateAttendanceLeaveDto : CreateAttendanceLeaveDto;

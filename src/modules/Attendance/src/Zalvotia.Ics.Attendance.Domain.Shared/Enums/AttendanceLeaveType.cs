@@ -1,0 +1,7 @@
+namespace Zalvotia.Ics.Attendance.Enums;
+
+public enum AttendanceLeaveType
+{
+    Normal,
+    SickLeave
+}

@@ -1,0 +1,3 @@
+namespace Zalvotia.Ics.Attendance.Localization;
+
+public class AttendanceResource;

@@ -1,0 +1,3 @@
+namespace Zalvotia.Ics.Attendance;
+
+public class AttendanceDomainModule : AbpModule;

@@ -1,0 +1,4 @@
+// Stand-in for ABP.
+namespace Volo.Abp.Application;
+
+public class AbpDddApplicationModule : AbpModule;

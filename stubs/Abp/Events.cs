@@ -1,0 +1,4 @@
+// Stand-in for ABP.
+namespace Volo.Abp.Domain.Entities.Events;
+
+public record EntityChangedEventData<TEntity>(TEntity Entity);
