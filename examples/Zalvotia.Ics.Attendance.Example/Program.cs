@@ -14,14 +14,14 @@ Get<CurrentUser>().SignIn(Guid.NewGuid(), "13800000001", "Attendance.My.LeaveRec
 void Print(string step, params IEnumerable<AttendanceLeaveDto> leaves)
 {
     foreach (var l in leaves)
-        Console.WriteLine($"{step}: {l.EmployeeName} {l.LeaveType} {l.StartTime:d} {l.LeaveDays} days, {l.FlowState}, checked {l.IsChecked}, reset {l.ResetLeaveDays} {l.ResetReason}");
+        Console.WriteLine($"{step}: {l.EmployeeName} {l.LeaveType} {l.StartTime:d}-{l.EndTime:d} {l.LeaveDays} days, {l.FlowState}, checked {l.IsChecked}, reset {l.ResetLeaveDays} {l.ResetReason}");
 }
 var my = Get<IAttendanceMyLeaveRecordAppService>();
 var admin = Get<IAttendanceLeaveAppService>();
 var form = await my.GetDefaultAsync();
 Print("My defaults", form);
-var first = await my.CreateAsync(new() { StartTime = form.StartTime, LeaveDays = 2 });
-var second = await my.CreateAsync(new() { StartTime = form.StartTime, LeaveDays = 1 });
+var first = await my.CreateAsync(new() { StartTime = form.StartTime, EndTime = form.EndTime.AddDays(1), LeaveDays = 2 });
+var second = await my.CreateAsync(new() { StartTime = form.StartTime, EndTime = form.EndTime, LeaveDays = 1 });
 Print("My list", (await my.GetListAsync(new())).Items);
 var flowRecords = Get<IRepository<FlowRecord, Guid>>();
 foreach (var (leave, state) in new[] { (first, Confirm), (second, Reject) })
