@@ -7,7 +7,6 @@ var services = AbpApplicationFactory.Create<ExampleModule>();
 T Get<T>() => services.GetRequiredService<T>();
 var sales = await Get<IDepartmentRepository>().InsertAsync(new() { Name = "Sales" });
 await Get<IEmployeeRepository>().InsertAsync(new() { Name = "Alice", Phone = "13800000001", DepartmentId = sales.Id });
-await Get<IEmployeeRepository>().InsertAsync(new() { Name = "Bob", Phone = "13800000002", DepartmentId = sales.Id });
 const string Leaves = "Attendance.AttendanceLeave";
 Get<CurrentUser>().SignIn(Guid.NewGuid(), "13800000001", "Attendance.My.LeaveRecord", Leaves, Leaves + ".Create", Leaves + ".Update", Leaves + ".Delete");
 

@@ -89,6 +89,7 @@ public class AttendanceLeaveTests
         SignIn("3", "Attendance.My.LeaveRecord");
         Assert.Null(await My.GetDefaultAsync());
         Assert.Null(await Admin.GetDefaultAsync());
+        Assert.Null((await Admin.GetAsync((await My.CreateAsync(new())).Id)).EmployeeName);
         await Assert.ThrowsAsync<AbpAuthorizationException>(() => Admin.GetListAsync(new()));
     }
 

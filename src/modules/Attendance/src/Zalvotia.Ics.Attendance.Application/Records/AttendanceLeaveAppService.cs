@@ -84,7 +84,7 @@ public class AttendanceLeaveAppService : CrudAppService<AttendanceLeave, Attenda
     protected async override Task<AttendanceLeaveDto> MapToGetOutputDtoAsync(AttendanceLeave entity)
     {
         var dto = ObjectMapper.Map<AttendanceLeave, AttendanceLeaveDto>(entity);
-        var employee = await EmployeeRepository.GetAsync(dto.EmployeeId);
+        var employee = await EmployeeRepository.FirstOrDefaultAsync(_ => _.Id == dto.EmployeeId);
         if (employee != null)
         {
             dto.EmployeeName = employee.Name;

@@ -125,7 +125,7 @@ public class AttendanceMyLeaveRecordAppService : CrudAppService<AttendanceLeave,
     protected override async Task<AttendanceLeaveDto> MapToGetOutputDtoAsync(AttendanceLeave entity)
     {
         var dto = ObjectMapper.Map<AttendanceLeave, AttendanceLeaveDto>(entity);
-        var employee = await EmployeeRepository.GetAsync(dto.EmployeeId);
+        var employee = await EmployeeRepository.FirstOrDefaultAsync(_ => _.Id == dto.EmployeeId);
         if (employee != null) dto.EmployeeName = employee.Name;
         return dto;
     }
