@@ -19,36 +19,36 @@ public class FlowRecordLocalEventHandler : ILocalEventHandler<EntityChangedEvent
 
     public virtual async Task HandleEventAsync(EntityChangedEventData<FlowRecord> eventData)
     {
-        var leave = eventData.Entity;
+        var flowRecord = eventData.Entity;
 
-        if (leave.BillType != FlowRecordBillType.AttendanceLeave)
+        if (flowRecord.BillType != FlowRecordBillType.AttendanceLeave)
         {
             return;
         }
 
-        var flowrecord = await LeaveRepository.GetAsync(leave.BillId);
+        var leave = await LeaveRepository.GetAsync(flowRecord.BillId);
 
-        if (leave.IsDeleted)
+        if (flowRecord.IsDeleted)
         {
-            flowrecord.FlowState = FlowBillCheckState.None;
-            flowrecord.IsChecked = false;
+            leave.FlowState = FlowBillCheckState.None;
+            leave.IsChecked = false;
         }
         else
         {
-            switch (leave.State)
+            switch (flowRecord.State)
             {
                 case FlowRecordCheckState.Pending:
-                    flowrecord.FlowState = FlowBillCheckState.CheckPending;
+                    leave.FlowState = FlowBillCheckState.CheckPending;
                     break;
                 case FlowRecordCheckState.Confirm:
-                    flowrecord.FlowState = FlowBillCheckState.Checking;
+                    leave.FlowState = FlowBillCheckState.Checking;
                     break;
                 case FlowRecordCheckState.Reject:
-                    flowrecord.FlowState = FlowBillCheckState.Returned;
+                    leave.FlowState = FlowBillCheckState.Returned;
                     break;
             }
 
-            flowrecord.IsChecked = leave.State == FlowRecordCheckState.Confirm;
+            leave.IsChecked = flowRecord.State == FlowRecordCheckState.Confirm;
         }
     }
 }
